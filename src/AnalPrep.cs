@@ -29,8 +29,8 @@ namespace SweepAnal
         {   
             foreach (string d in Directory.GetFiles(path))
             {
-                // The lowercased name is used for both the copy source and the target, which
-                // relies on a file system that ignores case.
+                // The lowercased name is used for the checks and the target; the copy reads the
+                // name as found.
                 string fileName = d.ToLower();
                 string ext = "";
                 int extIndex = fileName.LastIndexOf('.');
@@ -47,7 +47,7 @@ namespace SweepAnal
                     if (file.Contains("designer") && !analFileTypes.Contains<string>(".designer")) continue;
                     // A name already in tempPath makes File.Copy throw, so the first copy wins and
                     // later duplicates from other folders are dropped.
-                    try { File.Copy(fileName, tempPath + "\\" + file); }
+                    try { File.Copy(d, tempPath + "/" + file); }
                     catch { } 
                 }
             }
@@ -93,10 +93,10 @@ namespace SweepAnal
 
         static void Main(string[] args)
         {
-            string cs = "c:\\temp\\$temp";
+            string cs = args.Length > 0 ? args[0] : "c:\\temp\\$temp";
             string[] anals = new string[] { ".cs", ".h", ".hpp", ".c", ".cpp" };
-            string p1 = @"c:\system";
-            string p2 = @"c:\system";
+            string p1 = args.Length > 1 ? args[1] : @"c:\system";
+            string p2 = args.Length > 2 ? args[2] : @"c:\system";
     
             AnalPrep.setContext(cs, anals);
             AnalPrep.setupRootPath();
@@ -105,7 +105,7 @@ namespace SweepAnal
             string[] files = Directory.GetFiles("../../", "*.cs");
             foreach (string f in files)
             {
-                File.Copy(f, cs + "\\" + Path.GetFileName(f));
+                File.Copy(f, cs + "/" + Path.GetFileName(f));
             }
             string res = AnalPrep.runAnal(p1);
             Console.Write(res);
