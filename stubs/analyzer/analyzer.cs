@@ -13,9 +13,9 @@ class Analyzer
         foreach (string pattern in args.Where(a => !a.StartsWith("/")))
             foreach (string f in Directory.GetFiles(".", pattern))
             {
-                string text = File.ReadAllText(f);
-                var types = Regex.Matches(text, @"\b(?:class|struct|interface|enum)\s+(\w+)").Cast<Match>().Select(m => m.Groups[1].Value);
-                Console.WriteLine("{0}: {1} lines; types: {2}", Path.GetFileName(f), File.ReadAllLines(f).Length, string.Join(", ", types));
+                string[] lines = File.ReadAllLines(f);
+                var types = Regex.Matches(string.Join("\n", lines), @"\b(?:class|struct|interface|enum)\s+(\w+)").Cast<Match>().Select(m => m.Groups[1].Value);
+                Console.WriteLine("{0}: {1} lines; types: {2}", Path.GetFileName(f), lines.Length, string.Join(", ", types));
             }
     }
 }
