@@ -54,6 +54,7 @@ public class AnalPrepTests
         string work = NewFolder();
         AnalPrep.setContext(work, new string[0]);
         AnalPrep.setupRootPath();
+        Assert.True(Directory.Exists(work));
         Directory.CreateDirectory(work + "/Sub");
         File.WriteAllText(work + "/a.cs", "");
         File.WriteAllText(work + "/Sub/b.cs", "");
