@@ -39,7 +39,7 @@ namespace SweepAnal
 
                 // Any name containing ".g." is skipped whatever its extension, before the type
                 // check.
-                if (fileName.Contains(".g.")) continue;// ignore GUI generated files...
+                if (Path.GetFileName(fileName).Contains(".g.")) continue;// ignore GUI generated files...
                 if (analFileTypes.Contains<string>(ext))
                 {
                     string file = Path.GetFileName(fileName);
@@ -48,7 +48,7 @@ namespace SweepAnal
                     // A name already in tempPath makes File.Copy throw, so the first copy wins and
                     // later duplicates from other folders are dropped.
                     try { File.Copy(d, tempPath + "/" + file); }
-                    catch { } 
+                    catch (IOException) when (File.Exists(tempPath + "/" + file)) { } 
                 }
             }
             if (recurse)
@@ -62,7 +62,7 @@ namespace SweepAnal
         {
             string RelativePathToAnal = PathToAnal;
             string p = RelativePathToAnal + "/analyzer.exe";
-            string args = "/c *.cs *.h *.cpp";
+            string args = "/c *.cs *.h *.hpp *.c *.cpp";
             ProcessStartInfo psi = new ProcessStartInfo(p, args);
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
@@ -73,6 +73,7 @@ namespace SweepAnal
             // redirected output buffer fills.
             String stdout = p2.StandardOutput.ReadToEnd();
             p2.WaitForExit();
+            p2.Dispose();
             using (StreamWriter sw = new StreamWriter(tempPath + "/Anal.dat"))
             {
                 sw.Write(stdout);
@@ -89,6 +90,7 @@ namespace SweepAnal
             psi.UseShellExecute = false;
             Process p2 = Process.Start(psi);
             p2.WaitForExit();
+            p2.Dispose();
         }
 
         static void Main(string[] args)

@@ -34,13 +34,15 @@ public class AnalPrepTests
     {
         string src = NewFolder() + "/Src", work = NewFolder();
         Directory.CreateDirectory(src + "/Sub");
-        foreach (string f in new[] { "Top.CS", "Notes.txt", "Form.g.cs", "Form.Designer.cs", "Sub/Top.CS", "Sub/Deep.H" })
+        foreach (string f in new[] { "Top.CS", "Notes.txt", "Form.g.cs", "Form.Designer.cs", "Sub/Top.CS", "Sub/Deep.H", "Main.C", "Sub/Lib.HPP" })
             File.WriteAllText(src + "/" + f, f);
-        AnalPrep.setContext(work, new[] { ".cs", ".h" });
+        AnalPrep.setContext(work, new[] { ".cs", ".h", ".hpp", ".c" });
         AnalPrep.setupRootPath();
         AnalPrep.getAnalFiles(src, true);
-        Assert.Equal("deep.h top.cs", Arrived(work));
+        Assert.Equal("deep.h lib.hpp main.c top.cs", Arrived(work));
         Assert.Equal("Top.CS", File.ReadAllText(work + "/top.cs"));
+        string report = AnalPrep.runAnal(root + "stubs/bin");
+        foreach (string f in new[] { "deep.h", "lib.hpp", "main.c", "top.cs" }) Assert.Contains(f + ": 1 lines", report);
 
         AnalPrep.setContext(work, new[] { ".cs", ".designer" });
         AnalPrep.setupRootPath();
