@@ -95,19 +95,19 @@ namespace SweepAnal
 
         static void Main(string[] args)
         {
-            string cs = args.Length > 0 ? args[0] : "c:\\temp\\$temp";
+            string rootPath = args.Length > 0 ? args[0] : "c:\\temp\\$temp";
             string[] anals = new string[] { ".cs", ".h", ".hpp", ".c", ".cpp" };
             string p1 = args.Length > 1 ? args[1] : @"c:\system";
             string p2 = args.Length > 2 ? args[2] : @"c:\system";
     
-            AnalPrep.setContext(cs, anals);
+            AnalPrep.setContext(rootPath, anals);
             AnalPrep.setupRootPath();
             // This copy has no catch, so a file name already copied throws and stops the run
             // before the analyzer starts.
             string[] files = Directory.GetFiles("../../", "*.cs");
             foreach (string f in files)
             {
-                File.Copy(f, cs + "/" + Path.GetFileName(f));
+                File.Copy(f, rootPath + "/" + Path.GetFileName(f));
             }
             string res = AnalPrep.runAnal(p1);
             Console.Write(res);
