@@ -37,12 +37,12 @@ namespace SweepAnal
                 if (extIndex != -1)
                     ext = fileName.Substring(extIndex);
 
+                string file = Path.GetFileName(fileName);
                 // Any name containing ".g." is skipped whatever its extension, before the type
                 // check.
-                if (Path.GetFileName(fileName).Contains(".g.")) continue;// ignore GUI generated files...
+                if (file.Contains(".g.")) continue;// ignore GUI generated files...
                 if (analFileTypes.Contains<string>(ext))
                 {
-                    string file = Path.GetFileName(fileName);
                     // its an anal file, copy to tempPath; skip "designer" files unless they are requested
                     if (file.Contains("designer") && !analFileTypes.Contains<string>(".designer")) continue;
                     // A name already in tempPath makes File.Copy throw, so the first copy wins and
